@@ -209,7 +209,7 @@ namespace Aspose.Cells
         }
 
         /// <summary>
-        /// Columns repeated on each page, as "$A:$B"; null when none.
+        /// Columns repeated on each page, as "A:B"; null when none.
         /// </summary>
         public string PrintTitleColumns
         {
@@ -225,7 +225,7 @@ namespace Aspose.Cells
         }
 
         /// <summary>
-        /// Rows repeated on each page, as "$1:$2"; null when none.
+        /// Rows repeated on each page, as "1:2"; null when none.
         /// </summary>
         public string PrintTitleRows
         {
