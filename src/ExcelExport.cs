@@ -386,10 +386,9 @@ namespace Reports.Export
                 sheet.Cells[8, col].PutValue("</section>");
                 sheet.Cells[9, col].PutValue("</report>");
 
-                Cells cells = sheet.Cells;
-                SetSizeCell(cells, col, sheet.PageSetup);
+                SetSizeCell(sheet.Cells, col, sheet.PageSetup);
 
-                sheet.AutoFitRow(3);
+                sheet.AutoFitRow(CAPTION_ROW_INDEX);
                 sheet.AutoFitRow(2);
             }
 
