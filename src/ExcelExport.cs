@@ -285,7 +285,7 @@ namespace Reports.Export
 
             // The title sheet must be named Титул; its page setup is copied to every section
             // sheet.
-            Worksheet tSheet = workbook.Worksheets["Титул"];
+            Worksheet titleSheet = workbook.Worksheets["Титул"];
 
             workbook.ChangePalette(System.Drawing.Color.LightGray, 55);
 
@@ -302,7 +302,7 @@ namespace Reports.Export
                 sheet.Move(sheetIndex - 1);
 
                 // Устанавливаем параметры печати для страниц с данными как для титульного листа
-                SetPageSetup(tSheet.PageSetup, sheet.PageSetup);
+                SetPageSetup(titleSheet.PageSetup, sheet.PageSetup);
 
                 // Правим название раздела, чтобы избавиться от запрещенных символов в Excel
                 string repairedName = templateSection.Name;
