@@ -33,7 +33,7 @@ namespace Reports.Export
         private const int DATA_ROW_INDEX = 6;
 
         /// <summary> Формат дат для печати </summary>
-        private const string DATE_FORMAT = "dd.MM.yyy";
+        private const string DATE_FORMAT = "dd.MM.yyyy";
 
         #endregion Константы
 
